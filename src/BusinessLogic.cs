@@ -51,8 +51,7 @@ namespace Leap.Timesheet.Client.Core
                     filters = new AndExpression(filters, Restrictions.Eq("StaffId", staffId));
                 }
                 
-                List<TimeEntryEntity> retVal = DOHelper.GetTimeEntry(filters);
-                return retVal;
+                return DOHelper.GetTimeEntry(filters);
             }
             catch (Exception exc)
             {
@@ -90,8 +89,7 @@ namespace Leap.Timesheet.Client.Core
                     filters = new AndExpression(filters, Restrictions.Eq("StaffId", staffId));
                 }
                 
-                List<TimeEntryEntity> retVal = DOHelper.GetTimeEntry(filters);
-                return retVal;
+                return DOHelper.GetTimeEntry(filters);
             }
             catch (Exception exc)
             {
