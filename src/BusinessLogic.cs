@@ -218,12 +218,12 @@ namespace Leap.Timesheet.Client.Core
             // at different stored records; nothing is written rather than picking one.
             if (list.Count > 1)
             {
-                string retVal = "WARNING in DataAccessHelper.SaveTimeEntry: (Duplicate record) Entity {" + typeof(TimeEntryEntity).Name + "} External ID {";
+                string message = "WARNING in DataAccessHelper.SaveTimeEntry: (Duplicate record) Entity {" + typeof(TimeEntryEntity).Name + "} External ID {";
                 if (entity != null)
                 {
-                    retVal += entity.ExternalId + "} } UUID {" + entity.Uuid.ToString() + "} ";
+                    message += entity.ExternalId + "} } UUID {" + entity.Uuid.ToString() + "} ";
                 }
-                LogHelper.LogError(retVal);
+                LogHelper.LogError(message);
 
                 return 0;
             }
